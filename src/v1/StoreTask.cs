@@ -4,7 +4,7 @@ namespace DradeZa.v1
 	/// Numeric values are explicit and not contiguous, so new members must keep existing numbers
 	/// unchanged; gaps such as 13 to 19 are left unused.
 	/// </summary>
-	public enum TaskType : int
+	public enum StoreTaskType : int
 	{
 		Inbound					=  1,
 		Outbound				=  2,
@@ -43,7 +43,7 @@ namespace DradeZa.v1
 	/// <summary>
 	/// NotActive is zero, so a BaseStoreTask whose Status is never assigned reads as NotActive.
 	/// </summary>
-	public enum TaskStatus : int
+	public enum StoreTaskStatus : int
 	{
 		NotActive				= 0,
 		New						= 1,
@@ -58,8 +58,8 @@ namespace DradeZa.v1
 	/// </summary>
 	public class BaseStoreTask
 	{
-		public TaskType Type;
-		public TaskStatus Status;
+		public StoreTaskType Type;
+		public StoreTaskStatus Status;
 		public string ID = string.Empty;
 		public string Number = string.Empty;
 	}

@@ -1,6 +1,5 @@
 using DradeZa.v2.Models;
 using DradeZa.v2.Models.BarcodeEditor;
-using DradeZa.v2.Models.Scanner;
 using System;
 using System.Collections.Generic;
 

@@ -335,7 +335,7 @@ namespace DradeZa.v1.Models
                 onResultInfoCallback?.Invoke(resultInfo);
                 // The task status is refreshed only on success, because a failed call can carry no
                 // valid status.
-                if (OperationResult.OK == this.resultInfo.OperationResult)
+                if (OperationResult.Ok == this.resultInfo.OperationResult)
                 {
                     TaskStatusChanged();
                 }

@@ -1,6 +1,5 @@
 using System;
 
-using DradeZa.Models;
 
 namespace DradeZa.v1.Models.Income
 {

@@ -1,5 +1,4 @@
 using System;
-using DradeZa.Models;
 
 namespace DradeZa.v2.Models.Income
 {
