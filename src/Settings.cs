@@ -47,9 +47,8 @@ namespace DradeZa
         {
             get
             {
-                // Always returns 300000 ms (5 minutes). The value stored by the setter is never
-                // read back.
-                try { return 300000; }
+                // 300000 ms (5 minutes) where the value is absent or not a number.
+                try { return int.Parse((String)RegistryKey.GetValue("HttpRequestTimeout", "300000")); }
                 catch (Exception) { return 300000; }
             }
             set

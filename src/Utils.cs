@@ -184,7 +184,7 @@ namespace DradeZa {
             int sum = 0;
             for (int i = 11, dig; i >= 0; i--) {
                 dig = data[i] - '0';
-                sum += ((i & 1) == 1) ? dig : dig * 3;
+                sum += ((i & 1) == 1) ? dig * 3 : dig;
             }
             int res = sum % 10;
             return res == 0 ? 0 : 10 - res;

@@ -463,6 +463,12 @@ public class BarcodeEditor : UserControl
         {
             switch (keys)
             {
+                case Keys.Delete:
+                    if (dataGrid == sender as DataGrid)
+                    {
+                        DeleteBarcode();
+                    }
+                    break;
                 case Keys.F1:
                     MessageBox.Show("F1 - Довідка \nF2 - Зберегти \nF5 - Зберегти/Вибрати \nF7 - Добавить\nF8 - Генер. штрих-код");
                     break;
@@ -515,15 +521,15 @@ public class BarcodeEditor : UserControl
     }
 
     /// <summary>
-    /// Every row must have non-null ID, Code, Quantifier and Copies, because a DBNull value makes
-    /// these casts throw. Weight is not sent.
+    /// Every row must have non-null ID, Code, Quantifier, Weight and Copies, because a DBNull value
+    /// makes these casts throw.
     /// </summary>
     private List<BarcodeDto> GetBarcodesData()
     {
         List<BarcodeDto> list = new List<BarcodeDto>();
         foreach (DataRow row in dataTable.Rows)
         {
-            list.Add(new BarcodeDto((string)row["ID"], (string)row["Code"], (double)row["Quantifier"], (int)row["Copies"]));
+            list.Add(new BarcodeDto((string)row["ID"], (string)row["Code"], (double)row["Quantifier"], (double)row["Weight"], (int)row["Copies"]));
         }
         return list;
     }

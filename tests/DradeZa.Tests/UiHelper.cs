@@ -20,5 +20,20 @@ namespace DradeZa.Tests
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
             return e;
         }
+
+        public static void Press(Control control, char key)
+        {
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
+        }
+
+        /// <summary>Raises Validating and, where it is not cancelled, Validated, as leaving the control does.</summary>
+        public static bool Leave(Control control)
+        {
+            var e = new System.ComponentModel.CancelEventArgs();
+            typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+            if (!e.Cancel)
+                typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { System.EventArgs.Empty });
+            return !e.Cancel;
+        }
     }
 }

@@ -110,7 +110,7 @@ namespace DradeZa.v2.Models.Income
                 }
                 else
                 {
-                    result = DataFetcher.Post<bool>(new UrlBuilder(BaseUrl, StoreTaskID, "assigndriver").ToString());
+                    result = DataFetcher.Post<bool>(new UrlBuilder(BaseUrl, StoreTaskID, "assigndriver").Append("offeringMovementId", offeringMovementId).Append("driverCode", driverCode).ToString());
                     if (result)
                     {
                         Offering = null;

@@ -196,7 +196,7 @@ namespace DradeZa.v2.Models.Storing
 		}
 
 		/// <summary>
-		/// Builds the print URL but never sends the request.
+		/// Posts the print request for the task's storing label.
 		/// </summary>
 		public void PrintStoringLabel(int count)
 		{
@@ -208,6 +208,7 @@ namespace DradeZa.v2.Models.Storing
 				{
 					urlBuilder.Append("printer", Printer);
 				}
+				DataFetcher.Post<bool>(urlBuilder);
 			}
 		}
 
