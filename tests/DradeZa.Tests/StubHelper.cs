@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace DradeZa.Tests
 {
-    /// <summary>One stand-in server for the whole run; each test starts it afresh with its own routes.</summary>
+    /// <summary>One stand-in server for the whole run; each test starts it afresh with its own routes and settings.</summary>
     static class Stub
     {
         static readonly StubServer server = new StubServer { Log = TextWriter.Null }.Start();
@@ -17,6 +17,8 @@ namespace DradeZa.Tests
             Settings.Server = "127.0.0.1";
             Settings.UserId = "operator";
             Settings.Password = "secret";
+            Settings.DefaultPrinter = "";
+            Settings.SelectedPrinter = "";
             return server.Clear();
         }
 

@@ -202,7 +202,6 @@ namespace DradeZa.Tests
             processor.GetOfferingWithMoveToShipmentSlot("482");
             Assert.Equal(4, processor.GetOnShipmentSlotAmount());
             Assert.True(processor.ExecuteShipment(2));
-            Settings.DefaultPrinter = "";
 
             Assert.Null(processor.StoreTask);
             Assert.Null(processor.ShipmentSlot);

@@ -55,7 +55,6 @@ namespace DradeZa.Tests
             var codes = processor.SaveOfferingBarcodes("o2", new List<BarcodeDto> { new BarcodeDto("c1", "4006381333931", 1, 0.5, 2) });
             var printers = processor.GetPrinters(null);
             Assert.True(processor.PrintOfferingLabel("o2", "c1"));
-            Settings.DefaultPrinter = "";
 
             Assert.Equal("c1", codes[0].ID);
             Assert.Equal(new List<string> { "Zebra", "Argox" }, printers);

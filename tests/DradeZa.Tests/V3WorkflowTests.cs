@@ -55,7 +55,6 @@ namespace DradeZa.Tests
             var codes = processor.SaveOfferingBarcodes("o1", new List<BarcodeDto> { new BarcodeDto("c1", "482", 1, 2) });
             var printers = processor.GetPrinters();
             Assert.True(processor.PrintLabel("o1", "c1"));
-            Settings.DefaultPrinter = Settings.SelectedPrinter = "";
 
             Assert.Equal("c1", codes[0].ID);
             Assert.Equal(new List<string> { "Zebra", "Argox" }, printers);
