@@ -195,6 +195,8 @@ namespace DradeZa.Tests
 
                 printers.SelectedIndex = 0;
                 Assert.Equal(@"\\srv\p", Settings.SelectedPrinter);
+                Ui.Key(box, Keys.F8);
+                Assert.Matches(@"^T\d{7}$", box.Text);
             }
         }
 
@@ -244,6 +246,8 @@ namespace DradeZa.Tests
             protected override Control DescriptionControl { get { return Description; } }
             public void Status(string text) { SetStatus(text); }
             public void Describe(object text) { SetDescription(text); }
+            public void Backup() { BackupFocus(); }
+            public void Restore() { RestoreFocus(); }
         }
 
         [Fact]
@@ -257,6 +261,17 @@ namespace DradeZa.Tests
                 Assert.Equal("Задача 12", screen.Description.Text);
                 screen.Describe(null);
                 Assert.Equal("", screen.Description.Text);
+
+                var first = new TextBox();
+                var second = new TextBox();
+                screen.Controls.Add(first);
+                screen.Controls.Add(second);
+                screen.Show();
+                first.Focus();
+                screen.Backup();
+                second.Focus();
+                screen.Restore();
+                Assert.True(first.Focused);
                 Assert.Equal("TaskCommonForm", screen.Text);
             }
         }
