@@ -1,6 +1,5 @@
 using System;
 
-
 namespace DradeZa.v1.Models.Income
 {
     public class IncomeProcessor : TaskProcessor<IncomeTask, IncomeOffering>
