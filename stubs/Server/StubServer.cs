@@ -71,11 +71,6 @@ namespace DradeZa.Stubs
             return this;
         }
 
-        public void Stop()
-        {
-            listener.Close();
-        }
-
         private void Listen()
         {
             while (listener.IsListening)
