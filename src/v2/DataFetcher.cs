@@ -123,12 +123,13 @@ namespace DradeZa.v2
                 {
                     var responseData = Converter.Deserialize<DradeZa.v2.Models.Response<T>>(streamReader.ReadToEnd());
 
-                    this.ResultInfo = new ResultInfo();
+                    var resultInfo = new ResultInfo();
 
-                    this.ResultInfo.Success = responseData.Success;
-                    this.ResultInfo.Message = responseData.Message;
-                    this.ResultInfo.TaskStatus = responseData.TaskStatus;
-                    this.ResultInfo.OperationResult = responseData.OperationResult;
+                    resultInfo.Success = responseData.Success;
+                    resultInfo.Message = responseData.Message;
+                    resultInfo.TaskStatus = responseData.TaskStatus;
+                    resultInfo.OperationResult = responseData.OperationResult;
+                    this.ResultInfo = resultInfo;
                     
                     Processing = false;
                     return responseData.Data;

@@ -684,7 +684,9 @@ namespace DradeZa.v2
                 urlBuilder.Append("printer", Printer);
             }
             string url = urlBuilder.ToString();
-            return _dataFetcher.Post<List<OfferingCode>>(url, barcodes);
+            List<OfferingCode> result = _dataFetcher.Post<List<OfferingCode>>(url, barcodes);
+            onResultInfoCallback?.Invoke(ResultInfo);
+            return result;
         }
 
         public virtual List<string> GetPrinters(Action<ResultInfo> onResultInfoCallback)

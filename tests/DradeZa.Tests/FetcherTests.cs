@@ -60,9 +60,9 @@ namespace DradeZa.Tests
                 .Add("DELETE", "/c", 200, Stub.Envelope(true))
                 .Add("GET", "/d", 200, Stub.Json(new { Success = true, Message = "new", TaskStatus = 6, Data = new { ID = "s1", Code = "B-1" } }));
             var fetcher = new v2.DataFetcher();
-            var responses = new List<v2.Models.ResultInfo>();
+            var responses = new List<string>();
             var processing = new List<bool>();
-            fetcher.OnResponse += responses.Add;
+            fetcher.OnResponse += r => responses.Add(r.Message);
             fetcher.OnProcessing += processing.Add;
 
             Assert.Equal(new[] { "x" }, fetcher.Get<string[]>("/a"));
@@ -79,7 +79,7 @@ namespace DradeZa.Tests
             Assert.Equal(new[] { "GET /a", "POST /b?n=1", "DELETE /c", "GET /d" }, server.Calls());
             Assert.Equal("{\"Code\":\"42\"}", server.Received[1].Body);
             Assert.Equal(Stub.Basic("operator", "secret"), server.Received[3].Authorization);
-            Assert.Equal(4, responses.Count);
+            Assert.Equal(new[] { "ok", "ні", "", "new" }, responses);
             Assert.Equal(new[] { true, false, true, false, true, false, true, false }, processing);
         }
 

@@ -45,7 +45,7 @@ namespace DradeZa.Tests
             processor.GetOfferingByID("o1");
             Assert.Equal(OperationResult.Ok, processor.AddOfferingToBucketSlot().OperationResult);
             processor.GetOfferingWithAddToBucketSlot("4006381333931");
-            var codes = processor.SaveOfferingBarcodes("o2", new List<PayloadBarcode> { new PayloadBarcode("c1", "4006381333931", 2) });
+            var codes = processor.SaveOfferingBarcodes("o2", new List<PayloadBarcode> { new PayloadBarcode("c1", "4006381333931", 2) }, r => events.Add("saved " + r.OperationResult));
             Assert.Equal(12.5, processor.GetOnBucketSlotAmount());
             Assert.True(processor.ExecuteIncome());
 
@@ -54,7 +54,7 @@ namespace DradeZa.Tests
             Assert.Null(processor.Offering);
             Assert.Null(processor.BucketSlot);
             Assert.Equal(new[] { "tasks 1", "task IN-1", "task IN-1", "bucket B-7", "status sts_InWork", "offerings 2", "offering o1",
-                "status sts_PartDone", "offering o2", "offering -", "bucket -" }, events);
+                "status sts_PartDone", "offering o2", "saved Ok", "offering -", "bucket -" }, events);
             Assert.Equal(11, server.Received.Count);
             Assert.Contains("\"ID\":\"o1\"", server.Received[6].Body);
             Assert.Contains("\"ID\":\"o1\"", server.Received[7].Body);

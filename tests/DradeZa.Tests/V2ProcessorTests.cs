@@ -158,6 +158,8 @@ namespace DradeZa.Tests
                 .Add("POST", "/api/v1/returning/r1/addOfferingToBucketSlot?bucketSlotID=b2", 200, Stub.Envelope(true));
             var processor = new ReturningProcessor();
             bool? success = null;
+            var errors = new List<string>();
+            processor.OnError += errors.Add;
 
             Assert.Equal(2, processor.GetTasksListNew(1).Count);
             Assert.Equal("R-1", processor.GetTaskByCodeNew("R-1").Number);
@@ -168,6 +170,7 @@ namespace DradeZa.Tests
             processor.AddOfferingToBucketSlotNew();
 
             Assert.True(success);
+            Assert.Empty(errors);
             Assert.Null(processor.Offering);
             Assert.Contains("\"ID\":\"o1\"", server.Received[6].Body);
             Assert.Equal(7, server.Received.Count);

@@ -52,7 +52,7 @@ namespace DradeZa.Tests
             processor.GetOfferingByID("o1");
             Assert.True(processor.AddOfferingToBucketSlot().Success);
             processor.GetOfferingWithAddToBucketSlot("4006381333931");
-            var codes = processor.SaveOfferingBarcodes("o2", new List<BarcodeDto> { new BarcodeDto("c1", "4006381333931", 1, 0.5, 2) });
+            var codes = processor.SaveOfferingBarcodes("o2", new List<BarcodeDto> { new BarcodeDto("c1", "4006381333931", 1, 0.5, 2) }, r => events.Add("saved " + r.Success));
             var printers = processor.GetPrinters(null);
             Assert.True(processor.PrintOfferingLabel("o2", "c1"));
 
@@ -61,7 +61,7 @@ namespace DradeZa.Tests
             Assert.True(processor.TaskAssigned() && processor.BucketAssigned() && processor.OfferingAssigned());
             Assert.Equal(TaskStatus.sts_PartDone, processor.StoreTaskStatus);
             Assert.Equal(new[] { "tasks 1", "task IN-1", "task IN-1", "bucket B-7", "status sts_InWork", "offerings 2", "offering o1",
-                "status sts_PartDone", "offering o2" }, events);
+                "status sts_PartDone", "offering o2", "saved True" }, events);
             Assert.Equal(11, server.Received.Count);
             Assert.Contains("\"ID\":\"o1\"", server.Received[6].Body);
             Assert.Contains("\"Weight\":0.5", server.Received[8].Body);

@@ -439,10 +439,10 @@ namespace DradeZa.v1.Models
         }
         public virtual List<OfferingCode> SaveOfferingBarcodes(string offeringId, List<DradeZa.v1.Models.BarcodeEditor.PayloadBarcode> barcodes, Action<ResultInfo> onResultInfoCallback)
         {
-            // This path is absolute and ignores BaseUrl, and the outcome is not passed to
-            // onResultInfoCallback.
+            // This path is absolute and ignores BaseUrl.
             var urlBuilder = new UrlBuilder(new[] { "/api/v2/common/offering", offeringId, "barcode/bulkedit" });
-            var barcodeList = DataFetcher.Post<List<OfferingCode>>(urlBuilder.ToString(), CompactJson.Converter.Serialize(barcodes));
+            var barcodeList = DataFetcher.Post<List<OfferingCode>>(urlBuilder.ToString(), CompactJson.Converter.Serialize(barcodes), out this.resultInfo);
+            onResultInfoCallback?.Invoke(resultInfo);
             // Returns an empty list instead of null when the server gives nothing back.
             return null != barcodeList && barcodeList.Count > 0? barcodeList : new List<OfferingCode>();
         }

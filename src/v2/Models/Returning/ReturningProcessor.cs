@@ -88,7 +88,7 @@ namespace DradeZa.v2.Models.Returning
 			{
 				return null;
 			}
-			if (!OfferingIsNotAssigned())
+			if (Offering != null)
 			{
 				return Offering;
 			}
