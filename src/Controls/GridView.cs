@@ -96,7 +96,7 @@ namespace DradeZa.Controls
 			this.labelTitle.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Bold);
 			this.labelTitle.Location = new System.Drawing.Point(3, 3);
 			this.labelTitle.Name = "labelTitle";
-			this.labelTitle.Size = new System.Drawing.Size(470, 16);
+			this.labelTitle.Size = new System.Drawing.Size(470, 18);
 			this.labelTitle.Text = "Title";
 			this.labelTitle.TextAlign = ContentAlignment.TopCenter;
 			// 
@@ -107,6 +107,7 @@ namespace DradeZa.Controls
 			this.listView.FullRowSelect = true;
 			this.listView.HeaderStyle = ColumnHeaderStyle.Nonclickable;
 			this.listView.Location = new System.Drawing.Point(0, 46);
+			this.listView.MultiSelect = false;
 			this.listView.Name = "listView";
 			this.listView.Size = new System.Drawing.Size(476, 267);
 			this.listView.TabIndex = 1;
@@ -146,6 +147,7 @@ namespace DradeZa.Controls
 			this.labelSearch.Name = "labelSearch";
 			this.labelSearch.Size = new System.Drawing.Size(61, 20);
 			this.labelSearch.Text = "Пошук";
+			this.labelSearch.Visible = false;
 			// 
 			// GridView
 			// 
@@ -234,8 +236,9 @@ namespace DradeZa.Controls
         private OnPreviewEventHandler onPreview = null;
 
         /// <summary>
-        /// setGridLines needs the list handle, so it runs after InitializeComponent; the control
-        /// starts hidden until ShowControl is called.
+        /// setGridLines needs the list handle, so it runs once the handle is made; reading the
+        /// handle earlier leaves the header row blank under Mono. The control starts hidden until
+        /// ShowControl is called.
         /// </summary>
         public GridView()
 		{
@@ -243,7 +246,7 @@ namespace DradeZa.Controls
 
             Initialize();
 
-            setGridLines(listView);
+            listView.HandleCreated += (s, e) => setGridLines(listView);
 
             Hide();
 		}

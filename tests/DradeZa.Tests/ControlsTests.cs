@@ -37,7 +37,6 @@ namespace DradeZa.Tests
                 Assert.Equal(Color.Red, list.Items[1].ForeColor);
                 Assert.Equal(139, list.Columns[0].Width);
                 Assert.Equal("Завдання", grid.Title);
-                list.Items[0].Selected = false; // the arrow key moves the selection down
                 grid.SelectByIndex(1);
                 Ui.Key(list, Keys.Enter);
 
