@@ -167,9 +167,27 @@ public class BarcodeEditor : UserControl
         if (offering.Barcodes != null && offering.Barcodes.Count > 0)
         {
             AddRow<Barcode>(offering.Barcodes);
-            // Column 0 is the hidden ID column, so the selection starts on Code, column 1.
-            dataGrid.CurrentCell = new DataGridCell(0, 1);
+            // Column 0 is the hidden ID column, so the selection starts on Code, column 1. A grid
+            // without a handle can't take it yet; ShowControl sets the current cell then.
+            if (dataGrid.IsHandleCreated)
+            {
+                dataGrid.CurrentCell = new DataGridCell(0, 1);
+            }
         }
+    }
+
+    /// <summary>
+    /// Under Mono the grid takes Enter and Escape for its own navigation before its KeyDown, so
+    /// while the grid has the focus they are handed to onKeyDown here.
+    /// </summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        if ((keyData == Keys.Enter || keyData == Keys.Escape) && dataGrid.ContainsFocus)
+        {
+            onKeyDown(dataGrid, new KeyEventArgs(keyData));
+            return true;
+        }
+        return base.ProcessCmdKey(ref msg, keyData);
     }
 
     public bool IsVisible
@@ -293,6 +311,8 @@ public class BarcodeEditor : UserControl
             dataTable.Columns.Add(propertyInfo.Name, propertyType);
         }
         dataTable.RowDeleted += dataTable_RowDeleted;
+        // Mono's grid does not repaint a cell whose value changes in the table.
+        dataTable.ColumnChanged += (sender, e) => dataGrid.Invalidate();
         dataGrid.DataSource = dataTable;
         SetTableStyle();
     }
@@ -354,6 +374,13 @@ public class BarcodeEditor : UserControl
         dataGridColumnStyle5.Width = num * 15;
         dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle5);
         dataGrid.TableStyles.Add(dataGridTableStyle);
+        // The grid only displays: under Mono it would edit a cell in place in its own text box,
+        // which takes the focus and the keys. Kept hidden, the grid keeps the focus, and editing
+        // goes through textBox with its validation.
+        foreach (DataGridTextBoxColumn column in dataGridTableStyle.GridColumnStyles)
+        {
+            column.TextBox.VisibleChanged += (sender, e) => ((Control)sender).Hide();
+        }
     }
 
     /// <summary>

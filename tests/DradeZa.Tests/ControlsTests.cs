@@ -158,10 +158,10 @@ namespace DradeZa.Tests
                 form.Show();
                 List<BarcodeDto> saved = null;
                 editor.OnSave += (s, e) => saved = e.Barcodes;
-                editor.SetParentSize(new Size(480, 600)).ShowControl();
-                editor.SetOffering(new BarcodeOffering {
+                editor.SetParentSize(new Size(480, 600)).SetOffering(new BarcodeOffering {
                     ID = "o1", Index = "A-17", Name = "Цвях", Unit = "шт",
                     Barcodes = new List<Barcode> { new Barcode("b1", "4006381333931", 1, 0.25, 2) } });
+                editor.ShowControl();
                 var grid = Ui.Find<DataGrid>(editor, "dataGrid");
                 var box = Ui.Find<TextBox>(editor, "textBox");
                 var printers = Ui.Find<ComboBox>(editor, "comboBoxPrinters");
@@ -170,15 +170,15 @@ namespace DradeZa.Tests
                 Assert.Equal(new object[] { @"\\srv\p", "Zebra" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<object>(printers.Items)));
                 Assert.Equal("Zebra", printers.SelectedItem);
 
-                Ui.Key(grid, Keys.F7);
-                Ui.Press(grid, '3');
+                Ui.Type(editor, Keys.F7);
+                Ui.Type(editor, Keys.D3, '3');
                 Assert.Equal("3", box.Text);
                 grid.CurrentCell = new DataGridCell(0, 2);
                 box.Text = "0";
                 Assert.False(Ui.Leave(box));
                 box.Text = "2";
                 Assert.True(Ui.Leave(box));
-                Ui.Key(grid, Keys.F2);
+                Ui.Type(editor, Keys.F2);
 
                 Assert.Equal(2, saved.Count);
                 Assert.Equal("4006381333931", saved[0].Code);
@@ -188,8 +188,8 @@ namespace DradeZa.Tests
                 Assert.Equal(3, saved[1].Copies);
 
                 grid.CurrentCell = new DataGridCell(1, 1);
-                Ui.Key(grid, Keys.Delete);
-                Ui.Key(grid, Keys.F2);
+                Ui.Type(editor, Keys.Delete);
+                Ui.Type(editor, Keys.F2);
                 Assert.Single(saved);
 
                 printers.SelectedIndex = 0;
@@ -207,8 +207,10 @@ namespace DradeZa.Tests
                 var editor = new BarcodeEditor();
                 form.Controls.Add(editor);
                 form.Show();
-                editor.SetParentSize(new Size(480, 600)).ShowControl();
-                editor.SetOffering(new BarcodeOffering { Barcodes = new List<Barcode> { new Barcode("b1", "1", 1, 0.5, 1) } });
+                int hides = 0;
+                editor.OnHide += (s, e) => hides++;
+                editor.SetParentSize(new Size(480, 600)).SetOffering(new BarcodeOffering { Barcodes = new List<Barcode> { new Barcode("b1", "1", 1, 0.5, 1) } });
+                editor.ShowControl();
                 var grid = Ui.Find<DataGrid>(editor, "dataGrid");
                 var box = Ui.Find<TextBox>(editor, "textBox");
 
@@ -222,6 +224,16 @@ namespace DradeZa.Tests
                 Assert.False(Ui.Leave(box));
                 box.Text = "0";
                 Assert.True(Ui.Leave(box));
+
+                Ui.Type(editor, Keys.OemMinus, '-');
+                Ui.Type(editor, Keys.D9, '9');
+                grid.CurrentCell = new DataGridCell(0, 3);
+                Assert.Equal(0.0, grid[0, 4]);
+                Ui.Type(editor, Keys.Enter);
+                Assert.True(box.Focused);
+                grid.Focus();
+                Ui.Type(editor, Keys.Escape);
+                Assert.Equal(1, hides);
             }
         }
 

@@ -21,9 +21,20 @@ namespace DradeZa.Tests
             return e;
         }
 
-        public static void Press(Control control, char key)
+        /// <summary>Types a key into the focused control under root as the message loop does: PreProcessMessage, then the control's WndProc, for WM_KEYDOWN and, given a character, WM_CHAR.</summary>
+        public static void Type(Control root, Keys key, char ch = '\0')
         {
-            typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
+            var control = DradeZa.Utils.FindFocusedControl(root);
+            Send(control, 0x100, (int)key);
+            if (ch != '\0')
+                Send(control, 0x102, ch);
+        }
+
+        static void Send(Control control, int msg, int wParam)
+        {
+            var m = Message.Create(control.Handle, msg, (System.IntPtr)wParam, System.IntPtr.Zero);
+            if (!control.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
         }
 
         /// <summary>Raises Validating and, where it is not cancelled, Validated, as leaving the control does.</summary>
