@@ -301,10 +301,10 @@ namespace DradeZa.Controls
 		{
 			Location = new Point(0, 0);
 			Size = _parentForm != null ? _parentForm.Size : _parentSize;
+            Show();
 			ResizeControl();
 			BringToFront();
             Dock = DockStyle.Fill;
-            Show();
             Utils.Focus(listView);
             listView.Items[0].Focused = true;
             listView.Items[0].Selected = true;
