@@ -94,6 +94,7 @@ namespace DradeZa.v1
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
               
                 resultInfo.Message = ex.Message;
@@ -160,6 +161,7 @@ namespace DradeZa.v1
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
                 
                 resultInfo.Message = ex.Message;
@@ -256,6 +258,7 @@ namespace DradeZa.v1
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
 
                 resultInfo.Message = ex.Message;
@@ -338,16 +341,19 @@ namespace DradeZa.v1
                         resultInfo.OperationResult = responseData.OperationResult;
                         resultInfo.TaskStatus = responseData.TaskStatus;
 
+                        T obj = Converter.Deserialize<T>(responseData.Data);
+
                         if (onResponse != null) onResponse(resultInfo);
 
                         Processing = false;
 
-                        return Converter.Deserialize<T>(responseData.Data);
+                        return obj;
                     }
                 }
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
 
                 resultInfo.Message = ex.Message;
@@ -412,6 +418,7 @@ namespace DradeZa.v1
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
                
                 resultInfo.Message = ex.Message;
@@ -478,6 +485,7 @@ namespace DradeZa.v1
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
 
                 resultInfo.Message = ex.Message;
