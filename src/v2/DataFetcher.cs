@@ -63,6 +63,7 @@ namespace DradeZa.v2
 			}
 			catch (Exception ex)
 			{
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 			}
@@ -95,15 +96,15 @@ namespace DradeZa.v2
 				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
 					var responseData = Converter.Deserialize<ResponseData>(streamReader.ReadToEnd());
-					this.ResultInfo = new ResultInfo(responseData);
-
 					var response = Converter.Deserialize<T>(responseData.Data);
+					this.ResultInfo = new ResultInfo(responseData);
 					Processing = false;
 					return response;
 				}
 			}
 			catch (Exception ex)
             {
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 				return default(T);
@@ -137,6 +138,7 @@ namespace DradeZa.v2
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 Processing = false;
                 this.ResultInfo = new ResultInfo(ex.Message, false);
                 return default(T);
@@ -188,6 +190,7 @@ namespace DradeZa.v2
 			}
 			catch (Exception ex)
 			{
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 			}
@@ -250,14 +253,16 @@ namespace DradeZa.v2
 				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
 					var responseData = Converter.Deserialize<ResponseData>(streamReader.ReadToEnd());
+					var response = Converter.Deserialize<T>(responseData.Data);
 					this.ResultInfo = new ResultInfo(responseData);
 
 					Processing = false;
-					return Converter.Deserialize<T>(responseData.Data);
+					return response;
 				}
 			}
 			catch (Exception ex)
 			{
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 				return default(T);
@@ -289,6 +294,7 @@ namespace DradeZa.v2
 			}
 			catch (Exception ex)
 			{
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 			}
@@ -311,15 +317,16 @@ namespace DradeZa.v2
 				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
 					var responseData = Converter.Deserialize<ResponseData>(streamReader.ReadToEnd());
+					var response = Converter.Deserialize<T>(responseData.Data);
 					Processing = false;
 					this.ResultInfo = new ResultInfo(responseData);
 
-					var response = Converter.Deserialize<T>(responseData.Data);
 					return response;
 				}
 			}
 			catch (Exception ex)
             {
+				(ex as WebException)?.Response?.Close();
 				Processing = false;
 				this.ResultInfo = new ResultInfo(ex.Message, false);
 				return default(T);

@@ -582,9 +582,9 @@ namespace DradeZa.v2
                     HandleError(ResultInfo.Message);
                     return ResultInfo;
                 }
-                // A null list clears the current offering and syncs the task status from the
-                // response.
-                if (list == null)
+                // A null or empty list clears the current offering and syncs the task status from
+                // the response.
+                if (list == null || 0 == list.Count)
                 {
                     Offering = default(O);
                     EmitTaskStatusChanged();

@@ -92,6 +92,7 @@ namespace DradeZa.Tests
                 .Add("POST", "/api/v2/income/t1/bucket/find?code=B-7", 200, Stub.Envelope(new { ID = "b1", Code = "B-7" }, taskStatus: 0))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=none", 200, Stub.Envelope(null, taskStatus: 6))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=many", 200, Stub.Envelope(new[] { Offering1, Offering2 }))
+                .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=empty", 200, Stub.Envelope(new object[0], taskStatus: 5))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=bad", 200, Stub.Envelope(null, operationResult: 2, message: "Не знайдено"));
             var processor = new IncomeProcessor();
             var events = new List<string>();
@@ -104,9 +105,10 @@ namespace DradeZa.Tests
 
             processor.GetOfferingWithAddToBucketSlot("none");
             processor.GetOfferingWithAddToBucketSlot("many");
+            processor.GetOfferingWithAddToBucketSlot("empty");
             processor.GetOfferingWithAddToBucketSlot("bad");
 
-            Assert.Equal(new[] { "status sts_Done", "offerings 2", "error Не знайдено" }, events);
+            Assert.Equal(new[] { "status sts_Done", "offerings 2", "status sts_PartDone", "error Не знайдено" }, events);
             Assert.Null(processor.Offering);
         }
     }

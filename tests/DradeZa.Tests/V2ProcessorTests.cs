@@ -66,11 +66,13 @@ namespace DradeZa.Tests
             processor.AddOfferingToSlot("o1", "", 1, null);
             processor.DeleteOfferingFromSlot("", "S-1", null);
             processor.SetOfferingCompleted(null);
+            processor.StoreTask = new AccountingTask { ID = "a1" };
+            processor.SetOfferingCompleted(null);
 
             Assert.Empty(server.Received);
             Assert.Null(processor.Offering);
             Assert.Equal(new[] { "Продукт уже визначено", "Недопустиме значення quantity: 0", "Не вказано значення slotCode",
-                "Empty parameters DeleteOfferingFromSlot", "Завдання не визначено" }, errors);
+                "Empty parameters DeleteOfferingFromSlot", "Завдання не визначено", "Продукт не визначено" }, errors);
         }
 
         [Fact]
@@ -122,11 +124,13 @@ namespace DradeZa.Tests
                 .Add("GET", "/api/v2/preparing/p1/offering/o1", 200, Stub.Envelope(o1))
                 .Add("GET", "/api/v2/preparing/p1/customerSlot", 200, Stub.Envelope(new[] { "C-1", "C-2" }))
                 .Add("POST", "/api/v2/preparing/p1/bucketSlot/b1/customerSlotCode/C-1", 200, Stub.Envelope(null, taskStatus: 6))
-                .Add("POST", "/api/v2/preparing/p1/label/print?count=1", 200, Stub.Envelope(true));
+                .Add("POST", "/api/v2/preparing/p1/label/print?count=1", 200, Stub.Envelope(true))
+                .Add("GET", "/api/v2/preparing/p1/offering/o3", 200, Stub.Envelope(new { ID = "o3" }));
             var processor = new PreparingProcessor();
             var events = new List<string>();
-            processor.OnSourceSlotChanged += s => events.Add("source " + s.Code);
+            processor.OnSourceSlotChanged += s => events.Add("source " + (s == null ? "-" : s.Code));
             processor.OnTaskStatusChanged += (s, r) => events.Add("status " + s);
+            processor.OnError += m => events.Add("error " + m);
 
             processor.GetTaskByID("p1");
             processor.GetCustomerSlot("C-1", (slot, r) => events.Add("customer " + slot.Code));
@@ -139,10 +143,13 @@ namespace DradeZa.Tests
             Assert.Equal("C-1, C-2", processor.GetRecentCustomerSlots());
             processor.MoveOfferingsToCustomerSlot("C-1");
             Assert.True(processor.PrintLabel());
+            processor.GetOfferingByID("o3");
+            processor.MoveOfferingToBucketSlot(null);
 
-            Assert.Equal(new[] { "customer C-1", "source S-1", "source S-2", "slots 7", "status sts_InWork", "source S-1", "status sts_Done" }, events);
+            Assert.Equal(new[] { "customer C-1", "source S-1", "source S-2", "slots 7", "status sts_InWork", "source S-1", "status sts_Done",
+                "source -", "error Слот-джерело не визначено" }, events);
             Assert.Contains("\"ID\":\"o2\"", server.Received[6].Body);
-            Assert.Equal(11, server.Received.Count);
+            Assert.Equal(12, server.Received.Count);
         }
 
         [Fact]
@@ -187,6 +194,7 @@ namespace DradeZa.Tests
                 .Add("GET", "/api/v2/shipment/s1/customerSlot/cs1/offering/o1", 200, Stub.Envelope(new { ID = "o1" }))
                 .Add("POST", "/api/v2/shipment/s1/customerSlot/cs1/shipmentSlot/ss1/offering", 200, Stub.Envelope(true))
                 .Add("POST", "/api/v2/shipment/s1/customerSlot/cs1/shipmentSlot/ss1/offering/find?offeringCode=482", 200, Stub.Envelope(new[] { new { ID = "o2" } }))
+                .Add("POST", "/api/v2/shipment/s1/customerSlot/cs1/shipmentSlot/ss1/offering/find?offeringCode=000", 200, Stub.Envelope(new object[0]))
                 .Add("GET", "/api/v2/shipment/s1/amount", 200, Stub.Envelope(4))
                 .Add("POST", "/api/v2/shipment/s1/execute?labelsCount=2&printer=Zebra", 200, Stub.Envelope(true));
             Settings.DefaultPrinter = "Zebra";
@@ -203,6 +211,8 @@ namespace DradeZa.Tests
             processor.GetOfferingByID("o1");
             Assert.True(processor.MoveOfferingToShipmentSlot(null).Success);
             processor.GetOfferingWithMoveToShipmentSlot("482");
+            processor.GetOfferingWithMoveToShipmentSlot("000");
+            Assert.Null(processor.Offering);
             Assert.Equal(4, processor.GetOnShipmentSlotAmount());
             Assert.True(processor.ExecuteShipment(2));
 
@@ -211,7 +221,7 @@ namespace DradeZa.Tests
             Assert.Equal(new[] { "customer C-1", "status sts_InWork", "shipment SH-1", "offerings 1", "offering o1", "offering o2", "offering -" }, events);
             Assert.Contains("\"ID\":\"o1\"", server.Received[5].Body);
             Assert.Contains("\"ID\":\"o1\"", server.Received[6].Body);
-            Assert.Equal(9, server.Received.Count);
+            Assert.Equal(10, server.Received.Count);
         }
 
         [Fact]

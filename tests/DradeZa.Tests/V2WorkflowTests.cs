@@ -94,6 +94,7 @@ namespace DradeZa.Tests
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=none", 200, Stub.Envelope(null, taskStatus: 6))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=one", 200, Stub.Envelope(new[] { Offering1 }))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=many", 200, Stub.Envelope(new[] { Offering1, Offering2 }))
+                .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=empty", 200, Stub.Envelope(new object[0]))
                 .Add("POST", "/api/v2/income/t1/bucket/b1/offering/find?offeringBarcode=bad", 200, Stub.Envelope(null, operationResult: 2, message: "Не знайдено"));
             var events = new List<string>();
             var processor = Processor(events);
@@ -105,9 +106,10 @@ namespace DradeZa.Tests
             processor.GetOfferingWithAddToBucketSlot("none");
             processor.GetOfferingWithAddToBucketSlot("one");
             processor.GetOfferingWithAddToBucketSlot("many");
+            processor.GetOfferingWithAddToBucketSlot("empty");
             processor.GetOfferingWithAddToBucketSlot("bad");
 
-            Assert.Equal(new[] { "status sts_Done", "offering o1", "offerings 2", "error Не знайдено" }, events);
+            Assert.Equal(new[] { "status sts_Done", "offering o1", "offerings 2", "offering -", "error Не знайдено" }, events);
         }
 
         [Fact]

@@ -383,15 +383,15 @@ namespace DradeZa.v1.Models
                 }
 
 
-                // Null means nothing matched: the offering is cleared and the task status is
-                // refreshed from the server.
-                if (null == offerings)
+                // Null or an empty list means nothing matched: the offering is cleared and the task
+                // status is refreshed from the server.
+                if (null == offerings || 0 == offerings.Count)
                 {
                     this.Offering = default(O);
                     TaskStatusChanged();
                     return resultInfo; 
                 }
-                // A single match is selected directly; zero or several matches go to
+                // A single match is selected directly; several matches go to
                 // OnOfferingsListChanged so the user can pick.
                 if (1 == offerings.Count)
                 {

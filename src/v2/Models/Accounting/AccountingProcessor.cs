@@ -146,7 +146,8 @@ namespace DradeZa.v2.Models.Accounting
         }
 
         /// <summary>
-        /// With no task assigned the offering is dropped and the callback is not invoked.
+        /// With no task assigned the offering is dropped and the callback is not invoked; with no
+        /// offering the error is reported and the callback is not invoked either.
         /// </summary>
         public void SetOfferingCompleted(Action<bool> onOfferingCompletedCallback)
         {
@@ -155,6 +156,7 @@ namespace DradeZa.v2.Models.Accounting
                 Offering = null;
                 return;
             }
+            if (OfferingIsNotAssigned()) return;
 
             UrlBuilder url = new UrlBuilder(BaseUrl, StoreTaskID, "offering", Offering.ID, "complete");
             bool res = DataFetcher.Post<bool>(url.ToString());

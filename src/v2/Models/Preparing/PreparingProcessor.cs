@@ -72,9 +72,13 @@ namespace DradeZa.v2.Models.Preparing
 
         public void MoveOfferingToBucketSlot(Action<ResultInfo> onResultInfoCallback)
         {
-            // A source slot is not checked; SourceSlot comes from the offering fetch and is
-            // dereferenced here.
+            // SourceSlot comes from the offering fetch; an offering without one cannot be moved.
             if (TaskIsNotAssigned() || BucketIsNotAssigned() || OfferingIsNotAssigned()) return;
+            if (SourceSlot == null)
+            {
+                HandleError(Properties.Resources.SourceSlotUnassigned);
+                return;
+            }
 
             UrlBuilder url = new UrlBuilder(BaseUrl, StoreTaskID, "sourceSlot", SourceSlot.ID, "bucketSlot", BucketSlot.ID);
             DataFetcher.Post<bool>(url.ToString(), Offering);

@@ -128,7 +128,7 @@ namespace DradeZa.v2.Models.Shipment
 		}
 
 		/// <summary>
-		/// Looks goods up by code. With no list in the reply, Offering is cleared. With exactly one
+		/// Looks goods up by code. With no goods in the reply, Offering is cleared. With exactly one
 		/// item, that item becomes Offering. With several, the list goes to listeners so the user
 		/// can pick one.
 		/// </summary>
@@ -156,7 +156,7 @@ namespace DradeZa.v2.Models.Shipment
 				if (OperationResult.Error == ResultInfo.OperationResult)
 					return ResultInfo;
 
-				if (result == null)
+				if (result == null || 0 == result.Count)
 				{
 					Offering = null;
 					EmitTaskStatusChanged();
