@@ -201,6 +201,18 @@ namespace DradeZa.Properties {
             }
         }
 
+        internal static string TaskIdIsEmpty {
+            get {
+                return ResourceManager.GetString("TaskIdIsEmpty", resourceCulture);
+            }
+        }
+
+        internal static string TaskIsAssigned {
+            get {
+                return ResourceManager.GetString("TaskIsAssigned", resourceCulture);
+            }
+        }
+
         internal static string TaskIsNotDefined {
             get {
                 return ResourceManager.GetString("TaskIsNotDefined", resourceCulture);

@@ -261,7 +261,7 @@ namespace DradeZa.v3
       // Loading a task is refused while one is already held; StoreTask must be cleared first, and
       // IsTaskAssigned has already raised the error.
       if (IsTaskAssigned()) { return default(T); }
-      if (string.IsNullOrEmpty(id)) { HandleError("Properties.Resources.TaskIdIsEmpty"); return default(T); }
+      if (string.IsNullOrEmpty(id)) { HandleError(Properties.Resources.TaskIdIsEmpty); return default(T); }
       UrlBuilder _url = new UrlBuilder(BaseUrl, id);
       if (!string.IsNullOrEmpty(number)) { _url.Append("number", number); }
       // Assigning through the property raises OnStoreTaskChanged when the loaded task differs.
@@ -468,7 +468,7 @@ namespace DradeZa.v3
     /// silent queries. This one reports an error when a task is present.
     /// </summary>
     public virtual bool IsTaskAssigned() {
-      if (StoreTask != null) { HandleError("Properties.Resources.TaskIsAssigned"); }
+      if (StoreTask != null) { HandleError(Properties.Resources.TaskIsAssigned); }
       return StoreTask != null;
     }
     public virtual bool IsTaskUnassigned() {

@@ -58,7 +58,7 @@ namespace DradeZa.Tests
 
             Assert.Equal("c1", codes[0].ID);
             Assert.Equal(new List<string> { "Zebra", "Argox" }, printers);
-            Assert.Equal(new[] { "tasks 1", "task MV-1", "error Properties.Resources.TaskIsAssigned", "task -", "task MV-1",
+            Assert.Equal(new[] { "tasks 1", "task MV-1", "error Завдання уже визначено", "task -", "task MV-1",
                 "bucket B-1", "status sts_InWork", "bucket B-1", "offerings 2", "offering Цвях" }, events);
             Assert.Contains("\"ID\":\"o1\"", server.Received[7].Body);
             Assert.Contains("\"Copies\":2", server.Received[9].Body);
@@ -89,10 +89,15 @@ namespace DradeZa.Tests
             Assert.Null(processor.GetSourceSlotOfferingsList());
             Assert.Null(processor.GetSourceSlot("S-0"));
             Assert.False(processor.MoveAllOfferingsToBucketSlot());
+            processor.BucketSlot = new BucketSlot { ID = "b1" };
+            processor.Offering = new MovingOffering { ID = "o1" };
+            Assert.False(processor.MoveAllOfferingsToBucketSlot());
+            Assert.False(processor.MoveOfferingToBucketSlot(1));
 
-            Assert.Equal(new[] { "Properties.Resources.TaskIdIsEmpty", "Завдання не визначено", "Internal server error",
+            Assert.Equal(new[] { "Не вказано ID завдання", "Завдання не визначено", "Internal server error",
                 "Object reference not set to an instance of an object", "Корзину не визначено", "Корзина не указана",
-                "Не вказано значення code", "Слот-джерело не визначено", "Слот не знайдено", "Корзину не визначено" }, errors);
+                "Не вказано значення code", "Слот-джерело не визначено", "Слот не знайдено", "Корзину не визначено",
+                "Слот-джерело не визначено", "Слот-джерело не визначено" }, errors);
             Assert.Equal(3, server.Received.Count);
         }
 

@@ -287,13 +287,20 @@ namespace DradeZa.v3.Models.Moving
         }
 
         /// <summary>
-        /// All three guards must pass before posting; any failure returns false without calling the
+        /// All four guards must pass before posting; any failure returns false without calling the
         /// callback.
         /// </summary>
         public bool MoveAllOfferingsToBucketSlot(Action<bool> callback)
         {
             if (IsTaskUnassigned() || BucketIsNotAssigned() || OfferingIsNotAssigned())
             {
+                return false;
+            }
+
+            if (SourceSlot == null)
+            {
+                HandleError(Properties.Resources.SourceSlotUnassigned);
+
                 return false;
             }
             
@@ -320,6 +327,13 @@ namespace DradeZa.v3.Models.Moving
         {
             if (IsTaskUnassigned() || BucketIsNotAssigned() || OfferingIsNotAssigned())
             {
+                return false;
+            }
+
+            if (SourceSlot == null)
+            {
+                HandleError(Properties.Resources.SourceSlotUnassigned);
+
                 return false;
             }
             
