@@ -20,14 +20,22 @@ namespace DradeZa
         public event OnStatusHandler OnStatus;
 
         private Symbol.Barcode2.TRIGGERMODES _triggerMode;
-        public Symbol.Barcode2.TRIGGERMODES TriggerMode { get => _triggerMode; set => _triggerMode = value; }
+        public Symbol.Barcode2.TRIGGERMODES TriggerMode
+        {
+            get => _triggerMode;
+            set
+            {
+                _triggerMode = value;
+                if (_barcode2 != null) _barcode2.Config.TriggerMode = value;
+            }
+        }
 
         private Symbol.Barcode2.Barcode2 _barcode2 = new Symbol.Barcode2.Barcode2();
 
         public Scanner()
         {
-            // Configuration happens in the constructor, so TriggerMode still holds its default
-            // when it is applied; setting the property later does not reconfigure the reader.
+            // Configuration happens in the constructor with TriggerMode at its default; setting the
+            // property later reconfigures the reader.
             InitScanner();
         }
 

@@ -71,7 +71,7 @@ namespace DradeZa {
                 return def;
             }
             catch {
-                return null;
+                return def;
             }
         }
 
@@ -351,7 +351,7 @@ namespace DradeZa {
         }
 
         public static void Invoke<T>(Control control, Action<T> action) {
-            control.Invoke(action);
+            control.Invoke(action, control);
         }
 
         public static string GetCallStack() {

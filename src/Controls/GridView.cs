@@ -577,9 +577,10 @@ namespace DradeZa.Controls
 				switch(e.KeyCode)
 				{
 					case Keys.Enter:
-						// The first selected index is read before HideControl runs, because the
-						// close handler may change the list.
+						// The first selected index and its id are read before HideControl runs,
+						// because the close handler may change the list.
 						int idx = listView.SelectedIndices[0];
+						string id = listView.Items[idx].SubItems[0].Text;
 						HideControl();
 						// The OnSelect event is raised only when no handler was set through the
 						// Set methods; otherwise every handler that is set runs, in the order
@@ -588,7 +589,6 @@ namespace DradeZa.Controls
 						{
 							if(OnSelect != null)
 							{
-								string id = listView.Items[idx].SubItems[0].Text;
 								OnSelect(idx, id);
 							}
 							// This return skips the custom key handler for the event-only path,
@@ -599,7 +599,6 @@ namespace DradeZa.Controls
 						{
                             if(onSelectItem != null)
                             {
-                                string id = listView.Items[idx].SubItems[0].Text;
                                 selectedItem = onSelectItem(id, ListSource);
                             }
                             if(onSelectIndex != null)
@@ -608,7 +607,6 @@ namespace DradeZa.Controls
 							}
                             if(onSelectId != null)
                             {
-                                string id = listView.Items[idx].SubItems[0].Text;
                                 onSelectId(id);
                             }
 						}

@@ -246,8 +246,10 @@ namespace DradeZa.Controls
                     }
                 case Keys.Enter:
                     {
-                        // IsCloseOnEnter has effect only when an OnValueChanged subscriber exists;
-                        // with none, Enter does nothing.
+                        // Enter never reaches the multiline box as a line break. IsCloseOnEnter has
+                        // effect only when an OnValueChanged subscriber exists; with none, Enter
+                        // does nothing else.
+                        e.SuppressKeyPress = true;
                         if (this.OnValueChanged != null)
                         {
                             this.OnValueChanged.Invoke(sender, e);

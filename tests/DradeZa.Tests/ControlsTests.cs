@@ -58,7 +58,7 @@ namespace DradeZa.Tests
                 grid.SetSelectIdHandler(s => seen.Add("id " + s))
                     .SetSelectIndexHandler(i => seen.Add("index " + i))
                     .SetPreviewHandler((i, s) => seen.Add("preview " + s))
-                    .SetOnCloseHandler(() => seen.Add("close"))
+                    .SetOnCloseHandler(() => { seen.Add("close"); grid.SetListItems(new List<ListItem> { new ListItem(new List<object> { "5", "Інший" }) }); })
                     .ShowControl();
                 var list = Ui.Find<ListView>(grid, "listView");
 
@@ -116,8 +116,9 @@ namespace DradeZa.Tests
                 var box = Ui.Find<TextBox>(input, "textBoxValue");
 
                 box.Text = "12";
-                Ui.Key(box, Keys.Enter);
+                Ui.Type(input, Keys.Enter, '\r');
                 Assert.Equal(1, changes);
+                Assert.Equal("12", input.ValAsStr);
                 Assert.Equal(12, input.ValAsInt);
                 Assert.Equal(12m, input.ValAsDecimal);
                 Assert.False(input.IsVisible);

@@ -24,7 +24,7 @@ namespace DradeZa.Tests
             Assert.Equal(5, Utils.StrToInt("x", 5));
             Assert.Equal(0, Utils.StrToInt(null));
             Assert.Equal(1.5f, Utils.StrToFloat("", 1.5f));
-            Assert.Null(Utils.Parse<int>("x", 7));
+            Assert.Equal(7, Utils.Parse<int>("x", 7));
             Assert.Equal("d", Utils.Parse<string>("x", "d"));
             using (var box = new TextBox { Text = "nope" })
             {
@@ -58,6 +58,9 @@ namespace DradeZa.Tests
                 form.Controls.Add(box);
                 Utils.SetText(box, 15);
                 Assert.Equal("15", Utils.GetText(box));
+                Assert.NotEqual(System.IntPtr.Zero, box.Handle);
+                Utils.Invoke<TextBox>(box, b => b.Text = "16");
+                Assert.Equal("16", box.Text);
                 Utils.SetText(box);
                 Assert.Equal("", box.Text);
                 Utils.Disable(box);
