@@ -15,14 +15,4 @@ namespace DradeZa.v2.Models
 			this.Code = Code;
 		}
 	}
-
-	public class BucketSlot
-	{
-		public string ID = string.Empty;
-		public string Code = string.Empty;
-
-		public string StoreTaskID = string.Empty;
-		public double Quantity = 0;
-	}
-
 }
