@@ -170,14 +170,11 @@ namespace DradeZa.Controls
 
         public void setGridLines(ListView lvw)
 		{
-			// LVM_GETEXTENDEDLISTVIEWSTYLE = 4151
-			int i = SendMessageW((Int32) lvw.Handle, 4151, 0, 0);
+			int i = SendMessageW((Int32) lvw.Handle, Utils.LVM_GETEXTENDEDLISTVIEWSTYLE, 0, 0);
 
-			// LVS_EX_GRIDLINES = 0x00000001
-			i = i | 0x00000001;
+			i = i | Utils.LVS_EX_GRIDLINES;
 
-			// LVM_SETEXTENDEDLISTVIEWSTYLE = 4150
-			SendMessageW((Int32) lvw.Handle, 4150, 0, i);
+			SendMessageW((Int32) lvw.Handle, Utils.LVM_SETEXTENDEDLISTVIEWSTYLE, 0, i);
 		}
 
         public override Color ForeColor
@@ -711,7 +708,7 @@ namespace DradeZa.Controls
             this.ListSource = dataSource;
             return this;
         }
-        public GridView SetTitle(string p) { this.Title = p; return this; }
+        public GridView SetTitle(string title) { this.Title = title; return this; }
 
         public delegate void DListBuilder(GridView gridView, object listSource);
 
