@@ -204,8 +204,7 @@ public class BarcodeEditor : UserControl
 
     public BarcodeEditor()
     {
-        Guid empty = Guid.Empty;
-        EmptyGuid = empty.ToString();
+        EmptyGuid = Guid.Empty.ToString();
         tableName = "Barcode";
         InitializeComponent();
         InitializeControls();
@@ -218,10 +217,9 @@ public class BarcodeEditor : UserControl
         Hide();
         if (Settings.Printers.Length > 0)
         {
-            string[] printers = Settings.Printers;
-            foreach (string value in printers)
+            foreach (string printer in Settings.Printers)
             {
-                comboBoxPrinters.Items.Add(value);
+                comboBoxPrinters.Items.Add(printer);
             }
         }
         if (!string.IsNullOrEmpty(Settings.SelectedPrinter))
@@ -296,9 +294,8 @@ public class BarcodeEditor : UserControl
     /// </summary>
     private void InitDataTable<T>()
     {
-        Type typeFromHandle = typeof(T);
         dataTable = new DataTable(tableName);
-        PropertyInfo[] properties = typeFromHandle.GetProperties();
+        PropertyInfo[] properties = typeof(T).GetProperties();
         foreach (PropertyInfo propertyInfo in properties)
         {
             Type propertyType = propertyInfo.PropertyType;
@@ -343,36 +340,36 @@ public class BarcodeEditor : UserControl
     /// </summary>
     private void SetTableStyle()
     {
-        int num = (Width - 15) / 100;
+        int widthUnit = (Width - 15) / 100;
         DataGridTableStyle dataGridTableStyle = new DataGridTableStyle();
         dataGridTableStyle.MappingName = dataTable.TableName;
-        DataGridColumnStyle dataGridColumnStyle = new DataGridTextBoxColumn();
-        dataGridColumnStyle.MappingName = "ID";
-        dataGridColumnStyle.HeaderText = "";
+        DataGridColumnStyle idColumnStyle = new DataGridTextBoxColumn();
+        idColumnStyle.MappingName = "ID";
+        idColumnStyle.HeaderText = "";
         // A width of 0 hides the ID column. It still stays in the table, because delete uses it
         // and GetBarcodesData reads it.
-        dataGridColumnStyle.Width = 0;
-        dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle);
-        DataGridColumnStyle dataGridColumnStyle2 = new DataGridTextBoxColumn();
-        dataGridColumnStyle2.MappingName = "Code";
-        dataGridColumnStyle2.HeaderText = "Код";
-        dataGridColumnStyle2.Width = num * 40;
-        dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle2);
-        DataGridColumnStyle dataGridColumnStyle3 = new DataGridTextBoxColumn();
-        dataGridColumnStyle3.MappingName = "Quantifier";
-        dataGridColumnStyle3.HeaderText = "Комплектація";
-        dataGridColumnStyle3.Width = num * 20;
-        dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle3);
-        DataGridColumnStyle dataGridColumnStyle4 = new DataGridTextBoxColumn();
-        dataGridColumnStyle4.MappingName = "Copies";
-        dataGridColumnStyle4.HeaderText = "Друк";
-        dataGridColumnStyle4.Width = num * 20;
-        dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle4);
-        DataGridColumnStyle dataGridColumnStyle5 = new DataGridTextBoxColumn();
-        dataGridColumnStyle5.MappingName = "Weight";
-        dataGridColumnStyle5.HeaderText = "Вага";
-        dataGridColumnStyle5.Width = num * 15;
-        dataGridTableStyle.GridColumnStyles.Add(dataGridColumnStyle5);
+        idColumnStyle.Width = 0;
+        dataGridTableStyle.GridColumnStyles.Add(idColumnStyle);
+        DataGridColumnStyle codeColumnStyle = new DataGridTextBoxColumn();
+        codeColumnStyle.MappingName = "Code";
+        codeColumnStyle.HeaderText = "Код";
+        codeColumnStyle.Width = widthUnit * 40;
+        dataGridTableStyle.GridColumnStyles.Add(codeColumnStyle);
+        DataGridColumnStyle quantifierColumnStyle = new DataGridTextBoxColumn();
+        quantifierColumnStyle.MappingName = "Quantifier";
+        quantifierColumnStyle.HeaderText = "Комплектація";
+        quantifierColumnStyle.Width = widthUnit * 20;
+        dataGridTableStyle.GridColumnStyles.Add(quantifierColumnStyle);
+        DataGridColumnStyle copiesColumnStyle = new DataGridTextBoxColumn();
+        copiesColumnStyle.MappingName = "Copies";
+        copiesColumnStyle.HeaderText = "Друк";
+        copiesColumnStyle.Width = widthUnit * 20;
+        dataGridTableStyle.GridColumnStyles.Add(copiesColumnStyle);
+        DataGridColumnStyle weightColumnStyle = new DataGridTextBoxColumn();
+        weightColumnStyle.MappingName = "Weight";
+        weightColumnStyle.HeaderText = "Вага";
+        weightColumnStyle.Width = widthUnit * 15;
+        dataGridTableStyle.GridColumnStyles.Add(weightColumnStyle);
         dataGrid.TableStyles.Add(dataGridTableStyle);
         // The grid only displays: under Mono it would edit a cell in place in its own text box,
         // which takes the focus and the keys. Kept hidden, the grid keeps the focus, and editing
@@ -402,11 +399,10 @@ public class BarcodeEditor : UserControl
         PropertyInfo[] properties = typeof(T).GetProperties();
         DataRow dataRow = dataTable.NewRow();
         dataRow.BeginEdit();
-        PropertyInfo[] array = properties;
-        foreach (PropertyInfo propertyInfo in array)
+        foreach (PropertyInfo propertyInfo in properties)
         {
             // Null property values are skipped, which leaves those cells as DBNull.
-            if (!(propertyInfo.GetValue(dataItem, null) == null))
+            if (propertyInfo.GetValue(dataItem, null) != null)
             {
                 dataRow[propertyInfo.Name] = propertyInfo.GetValue(dataItem, null);
             }
@@ -422,10 +418,9 @@ public class BarcodeEditor : UserControl
         {
             DataRow dataRow = dataTable.NewRow();
             dataRow.BeginEdit();
-            PropertyInfo[] array = properties;
-            foreach (PropertyInfo propertyInfo in array)
+            foreach (PropertyInfo propertyInfo in properties)
             {
-                if (!(propertyInfo.GetValue(dataItem, null) == null))
+                if (propertyInfo.GetValue(dataItem, null) != null)
                 {
                     dataRow[propertyInfo.Name] = propertyInfo.GetValue(dataItem, null);
                 }
@@ -445,10 +440,10 @@ public class BarcodeEditor : UserControl
         {
             return;
         }
-        object text = dataGrid[currentCell.RowNumber, currentCell.ColumnNumber];
-        string text2 = EditNumber(text, columnDataType, e);
-        dataTable.Rows[currentCell.RowNumber][currentCell.ColumnNumber] = text2;
-        Utils.SetText(textBox, text2);
+        object cellValue = dataGrid[currentCell.RowNumber, currentCell.ColumnNumber];
+        string number = EditNumber(cellValue, columnDataType, e);
+        dataTable.Rows[currentCell.RowNumber][currentCell.ColumnNumber] = number;
+        Utils.SetText(textBox, number);
     }
 
     private void onKeyDown(object sender, KeyEventArgs e)
@@ -461,7 +456,7 @@ public class BarcodeEditor : UserControl
             {
                 Utils.Focus(dataGrid);
             }
-            if (!(dataGrid != sender as DataGrid))
+            if (dataGrid == sender as DataGrid)
             {
                 Utils.Focus(textBox);
             }
@@ -626,7 +621,6 @@ public class BarcodeEditor : UserControl
         {
             row = 0;
         }
-        DataGrid dataGrid = this.dataGrid;
         DataGridCell dataGridCell = new DataGridCell(row, column);
         dataGrid.CurrentCell = dataGridCell;
         currentCell = dataGridCell;
@@ -669,18 +663,18 @@ public class BarcodeEditor : UserControl
         }
         if (columnDataType == typeof(int))
         {
-            bool num = Utils.TryParse<int>((sender as TextBox).Text, out currentValue);
-            e.Cancel = !num || (currentColumnStyle != null && currentColumnStyle.MappingName == "Copies" && (int)currentValue < 0);
+            bool parsed = Utils.TryParse<int>((sender as TextBox).Text, out currentValue);
+            e.Cancel = !parsed || (currentColumnStyle != null && currentColumnStyle.MappingName == "Copies" && (int)currentValue < 0);
             if (e.Cancel)
             {
                 Utils.Beep(BeepType.MB_ICONWARNING);
             }
         }
 
-        if (!(columnDataType != typeof(double)))
+        if (columnDataType == typeof(double))
         {
-            bool flag = Utils.TryParse<double>((sender as TextBox).Text, out currentValue);
-            e.Cancel = !flag || ((currentColumnStyle != null && currentColumnStyle.MappingName == "Quantifier" && (double)currentValue <= 0.0) || (currentColumnStyle != null && currentColumnStyle.MappingName == "Weight" && (double)currentValue < 0.0));
+            bool parsed = Utils.TryParse<double>((sender as TextBox).Text, out currentValue);
+            e.Cancel = !parsed || ((currentColumnStyle != null && currentColumnStyle.MappingName == "Quantifier" && (double)currentValue <= 0.0) || (currentColumnStyle != null && currentColumnStyle.MappingName == "Weight" && (double)currentValue < 0.0));
             if (e.Cancel)
             {
                 Utils.Beep(BeepType.MB_ICONWARNING);
@@ -699,7 +693,7 @@ public class BarcodeEditor : UserControl
         }
     }
 
-    private void BarcodeEdit_Resize(object sender, EventArgs e)
+    private void BarcodeEditor_Resize(object sender, EventArgs e)
     {
         ResetTableStyle();
     }
@@ -718,37 +712,37 @@ public class BarcodeEditor : UserControl
     /// with backspace gives "1", and "1" with backspace gives "0". A '.' is accepted only for
     /// double columns, and only once. Any other character leaves the text unchanged.
     /// </summary>
-    public static string EditNumber(object text, Type ct, KeyPressEventArgs e)
+    public static string EditNumber(object text, Type columnType, KeyPressEventArgs e)
     {
-        string text2 = text.ToString();
+        string number = text.ToString();
         switch (e.KeyChar)
         {
             default:
                 if ("0123456789".IndexOf(e.KeyChar) >= 0)
                 {
-                    if (text2 == "0")
+                    if (number == "0")
                     {
-                        text2 = "";
+                        number = "";
                     }
-                    text2 += e.KeyChar;
+                    number += e.KeyChar;
                 }
-                else if (ct == typeof(double) && '.' == e.KeyChar && text2.IndexOf(e.KeyChar) < 0)
+                else if (columnType == typeof(double) && '.' == e.KeyChar && number.IndexOf(e.KeyChar) < 0)
                 {
-                    text2 += '.';
+                    number += '.';
                 }
                 break;
             case '\b':
-                if (text2.Length > 0)
+                if (number.Length > 0)
                 {
-                    text2 = text2.Remove(text2.Length - 1, 1);
+                    number = number.Remove(number.Length - 1, 1);
                 }
-                if (text2.Length == 0)
+                if (number.Length == 0)
                 {
-                    text2 = "0";
+                    number = "0";
                 }
                 break;
         }
-        return text2;
+        return number;
     }
 
     /// <summary>
@@ -857,7 +851,7 @@ public class BarcodeEditor : UserControl
         Controls.Add(panelMain);
         Name = "BarcodeEditor";
         Size = new Size(267, 256);
-        Resize += BarcodeEdit_Resize;
+        Resize += BarcodeEditor_Resize;
         KeyDown += onKeyDown;
         panelMain.ResumeLayout(false);
         ResumeLayout(false);
