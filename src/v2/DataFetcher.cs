@@ -21,8 +21,8 @@ namespace DradeZa.v2
 		#region PROPERTIES
 		public Uri BaseUri = new Uri($"http://{Settings.Server}:11015");
 
-		private ResultInfo resultInfo2;
-		public ResultInfo ResultInfo { get { return resultInfo2; } set { resultInfo2 = value; OnResponse?.Invoke(this.resultInfo2); } }
+		private ResultInfo resultInfo;
+		public ResultInfo ResultInfo { get { return resultInfo; } set { resultInfo = value; OnResponse?.Invoke(this.resultInfo); } }
 
 		private bool processing = false;
 		public bool Processing
@@ -154,9 +154,7 @@ namespace DradeZa.v2
 
 		public void Post(string localUri, int httpRequestTimeout)
 		{
-			string payload = "";
-
-			Post(localUri, payload, httpRequestTimeout);
+			Post(localUri, "", httpRequestTimeout);
 		}
 
 		public void Post(string localUri, object payload)
@@ -208,14 +206,12 @@ namespace DradeZa.v2
 
 		public T Post<T>(string localUri, int httpRequestTimeout)
 		{
-			var payload = "";
-			return Post<T>(localUri,payload, httpRequestTimeout);
+			return Post<T>(localUri, "", httpRequestTimeout);
 		}
 
 		public T Post<T>(UrlBuilder localUri, int httpRequestTimeout)
 		{
-			var payload = "";
-			return Post<T>(localUri.ToString(), payload, httpRequestTimeout);
+			return Post<T>(localUri.ToString(), "", httpRequestTimeout);
 		}
 
 		public T Post<T>(string localUri, object payload)

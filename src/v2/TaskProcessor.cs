@@ -27,7 +27,7 @@ namespace DradeZa.v2
 
         public delegate void OnErrorEventHandler(string message);
 
-        public delegate void OnDataProcessingEventHandler(bool d);
+        public delegate void OnDataProcessingEventHandler(bool active);
 
         private T _storeTask;
 
@@ -139,10 +139,10 @@ namespace DradeZa.v2
                 // Raises the change event whenever null-ness differs or Equals reports a
                 // difference. Null to null raises nothing, null to a task or a task to null always
                 // raises, and two non-null tasks raise only when !Equals.
-                bool changed = (object)_storeTask != null || (object)value == null;
-                if (changed && ((object)_storeTask == null || (object)value != null))
+                bool changed = _storeTask != null || value == null;
+                if (changed && (_storeTask == null || value != null))
                 {
-                    changed = (object)_storeTask != null && (object)value != null && !_storeTask.Equals(value);
+                    changed = _storeTask != null && value != null && !_storeTask.Equals(value);
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace DradeZa.v2
             {
                 // Skips only null to null. Any other assignment raises OnOfferingChanged, even
                 // when the same offering is assigned again.
-                if ((object)_offering == null && (object)value == null)
+                if (_offering == null && value == null)
                 {
                     return;
                 }
@@ -244,11 +244,11 @@ namespace DradeZa.v2
         {
             // Relays the fetcher's busy flag so the UI can show loading state without subscribing
             // to DataFetcher directly.
-            _dataFetcher.OnProcessing += delegate (bool d)
+            _dataFetcher.OnProcessing += delegate (bool active)
             {
                 if (OnDataProcessing != null)
                 {
-                    OnDataProcessing(d);
+                    OnDataProcessing(active);
                 }
             };
         }
@@ -788,7 +788,7 @@ namespace DradeZa.v2
             {
                 HandleError(Properties.Resources.OfferingIsNotDefined);
             }
-            return (object)Offering != null;
+            return Offering != null;
         }
 
         public virtual bool OfferingIsNotAssigned()
@@ -797,7 +797,7 @@ namespace DradeZa.v2
             {
                 HandleError(Properties.Resources.OfferingIsNotDefined);
             }
-            return (object)Offering == null;
+            return Offering == null;
         }
     }
 }

@@ -63,9 +63,9 @@ namespace DradeZa.v3
       {
         // The change event fires only when the value differs by Equals, so assigning the same task
         // again raises nothing.
-        var onPropertyChanged = !Equals(_storeTask, value);
+        var changed = !Equals(_storeTask, value);
         _storeTask = value;
-        if (onPropertyChanged && OnStoreTaskChanged != null) { OnStoreTaskChanged(_storeTask); }
+        if (changed && OnStoreTaskChanged != null) { OnStoreTaskChanged(_storeTask); }
       }
     }
 

@@ -59,9 +59,7 @@ namespace DradeZa.v2.Models.BarcodeEditor
 		//ctor
 		public Barcode()
 		{
-    		Guid g = Guid.Empty;
-
-    		ID = g.ToString();
+    		ID = Guid.Empty.ToString();
     		Code = Utils.GetRandomEAN8();
 		}
 

@@ -43,7 +43,7 @@ namespace DradeZa.v2.Models.Cashflow
 
                 url.Append("storeTaskNumber", number);
 
-                var invoice = (CashflowInitialData)DataFetcher.Get<CashflowInitialData>(url.ToString());
+                var invoice = DataFetcher.Get<CashflowInitialData>(url.ToString());
 
                 // The callback gets the processor's ResultInfo, not the fetched data, and runs
                 // only when no exception occurs.
@@ -85,7 +85,7 @@ namespace DradeZa.v2.Models.Cashflow
 
                 url.Append("invoiceNumber", number);
 
-                var invoice = (CashflowInitialData)DataFetcher.Get<CashflowInitialData>(url.ToString());
+                var invoice = DataFetcher.Get<CashflowInitialData>(url.ToString());
 
                 if (onResultInfoCallback != null)
                 {
@@ -128,9 +128,7 @@ namespace DradeZa.v2.Models.Cashflow
                 // The amount travels as a query parameter, not in a request body.
                 url.Append("amount", amount);
 
-                // A direct cast, so a non-bool result throws and is turned into false by the catch
-                // below.
-                var res = (bool)DataFetcher.Post<bool>(url.ToString());
+                var res = DataFetcher.Post<bool>(url.ToString());
 
                 if (onResultInfoCallback != null)
                 {

@@ -190,8 +190,7 @@ namespace DradeZa.v2.Models.Shipment
 				if (TaskIsNotAssigned())
 					return 0;
 
-				var dataFetcher = DataFetcher;
-				return dataFetcher.Get<double>(new UrlBuilder(BaseUrl, StoreTaskID, "amount").ToString());
+				return DataFetcher.Get<double>(new UrlBuilder(BaseUrl, StoreTaskID, "amount").ToString());
 			}
 			catch (Exception ex)
 			{

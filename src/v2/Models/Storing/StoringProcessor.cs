@@ -184,10 +184,10 @@ namespace DradeZa.v2.Models.Storing
 		{
 			string bucketSlotId = ((BucketSlot != null) ? BucketSlot.ID : Guid.Empty.ToString());
 			UrlBuilder urlBuilder = new UrlBuilder(BaseUrl, StoreTask.ID, "bucket", bucketSlotId, "moveOfferings", barcode);
-			bool obj = DataFetcher.Post<bool>(urlBuilder.ToString());
+			bool moved = DataFetcher.Post<bool>(urlBuilder.ToString());
 			if (onResultInfoCallback != null)
 			{
-				onResultInfoCallback(obj);
+				onResultInfoCallback(moved);
 			}
 			if (ResultInfo.Success)
 			{
