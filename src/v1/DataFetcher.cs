@@ -177,14 +177,12 @@ namespace DradeZa.v1
 
         public void Post(string localUri)
         {
-            string payload = "";
-            Post(localUri, payload);
+            Post(localUri, "");
         }
 
         public void Post(string localUri, int httpRequestTimeout)
         {
-            string payload = "";
-            Post(localUri, payload, httpRequestTimeout);
+            Post(localUri, "", httpRequestTimeout);
         }
 
         public void Post(string localUri, string payload)
@@ -205,12 +203,10 @@ namespace DradeZa.v1
 
         public void Post(string localUri, out ResultInfo resultInfo, int httpRequestTimeout)
         {
-            string payload = "";
-            Post(localUri, payload, out resultInfo, httpRequestTimeout);
+            Post(localUri, "", out resultInfo, httpRequestTimeout);
         }
 
-        public
-        void Post(string localUri, string payload, out ResultInfo resultInfo)
+        public void Post(string localUri, string payload, out ResultInfo resultInfo)
         {
             Post(localUri, payload, out resultInfo, Settings.HttpRequestTimeout);
         }
@@ -272,20 +268,17 @@ namespace DradeZa.v1
 
         public T Post<T>(string localUri)
         {
-            string payload = "";
-            return Post<T>(localUri, payload);
+            return Post<T>(localUri, "");
         }
 
         public T Post<T>(string localUri, int httpRequestTimeout)
         {
-            string payload = "";
-            return Post<T>(localUri, payload, httpRequestTimeout);
+            return Post<T>(localUri, "", httpRequestTimeout);
         }
 
         public T Post<T>(string localUri, out ResultInfo resultInfo)
         {
-            string payload = "";
-            return Post<T>(localUri, payload, out resultInfo);
+            return Post<T>(localUri, "", out resultInfo);
         }
 
         public T Post<T>(string localUri, string payload)

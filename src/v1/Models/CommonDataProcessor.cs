@@ -41,11 +41,10 @@ namespace DradeZa.v1.Models
         {
             // Relays the fetcher's busy state so the UI can show progress without subscribing to
             // the fetcher itself.
-            DataFetcher.OnProcessingHandler onProcessingHandler = (bool b) =>
+            DataFetcher.OnProcessing += (bool processing) =>
             {
-                OnDataProcessing?.Invoke(b);
+                OnDataProcessing?.Invoke(processing);
             };
-            DataFetcher.OnProcessing += onProcessingHandler;
         }
 
         public virtual void Destroy()

@@ -39,7 +39,7 @@ namespace DradeZa.v1.Models
         public delegate void OfferingsListChangedEventHandler(List<O> offerings, ResultInfo resultInfo);
         public delegate void BaseSlotsListChangedEventHandler(List<BaseSlot> slots, ResultInfo resultInfo);
         public delegate void OnErrorEventHandler(string message);
-        public delegate void OnDataProcessingEventHandler(bool d);
+        public delegate void OnDataProcessingEventHandler(bool active);
 
         public event OfferingChangedEventHandler OnOfferingChanged;
         public event StoreTaskChangedEventHandler OnStoreTaskChanged;
@@ -142,8 +142,8 @@ namespace DradeZa.v1.Models
         {
             // Forwards the fetcher's busy flag so screens can show busy state without subscribing
             // to DataFetcher.
-            this.DataFetcher.OnProcessing += (d) => {
-                this.OnDataProcessing?.Invoke(d);
+            this.DataFetcher.OnProcessing += (active) => {
+                this.OnDataProcessing?.Invoke(active);
             };
         }
         /// <summary>
@@ -430,7 +430,7 @@ namespace DradeZa.v1.Models
             {
                 this.StoreTaskStatus = this.resultInfo.TaskStatus;
                 OnTaskStatusChanged?.Invoke(this.resultInfo.TaskStatus, this.resultInfo);
-            };
+            }
         }
 
         public List<OfferingCode> SaveOfferingBarcodes(string offeringId, List<DradeZa.v1.Models.BarcodeEditor.PayloadBarcode> barcodes)
