@@ -103,7 +103,7 @@ namespace DradeZa.v3
       // any other assignment raises one, even if the value is unchanged.
       set
       {
-        if (_offering == null && value == null) { return; };
+        if (_offering == null && value == null) { return; }
         _offering = value;
         if (OnOfferingChanged != null) { OnOfferingChanged(_offering); }
       }
@@ -365,9 +365,9 @@ namespace DradeZa.v3
     public virtual bool AddOfferingToBucketSlot(Action<bool> callback) {
       try
       {
-        if (IsTaskUnassigned()) { HandleError("Не указано задание"); return false; };
-        if (BucketIsNotAssigned()) { HandleError("Корзина не указана"); return false; };
-        if (OfferingIsNotAssigned()) { HandleError("Отсутствует продукт!!!"); return false; };
+        if (IsTaskUnassigned()) { HandleError("Не указано задание"); return false; }
+        if (BucketIsNotAssigned()) { HandleError("Корзина не указана"); return false; }
+        if (OfferingIsNotAssigned()) { HandleError("Отсутствует продукт!!!"); return false; }
         UrlBuilder _url = new UrlBuilder(BaseUrl, StoreTaskID, "bucket", BucketSlot.ID, "offering");
         var result = DataFetcher.Post<bool>(_url, Offering);
         if (callback != null) { callback(result); }

@@ -40,8 +40,7 @@ namespace DradeZa.v3.Models.BarcodeEditor
 
         public Barcode()
         {
-            Guid guid = Guid.Empty;
-            ID = guid.ToString();
+            ID = Guid.Empty.ToString();
             Code = Utils.GetRandomEAN8();
         }
         public Barcode(string id)

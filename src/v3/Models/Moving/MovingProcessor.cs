@@ -43,7 +43,7 @@ namespace DradeZa.v3.Models.Moving
 
             url.Append("code", code);
 
-            var slot = (BaseSlot)DataFetcher.Get<BaseSlot>(url);
+            var slot = DataFetcher.Get<BaseSlot>(url);
 
             // A failed lookup still overwrites SourceSlot with null, so an earlier slot is dropped
             // and later source calls stop at their null check.
@@ -103,7 +103,7 @@ namespace DradeZa.v3.Models.Moving
 
             // The callback is invoked even when the fetch returns null, so callbacks must accept a
             // null list.
-            var offerings = (List<MovingOffering>)DataFetcher.Get<List<MovingOffering>>(url);
+            var offerings = DataFetcher.Get<List<MovingOffering>>(url);
 
             if (callback != null)
             {
@@ -152,7 +152,7 @@ namespace DradeZa.v3.Models.Moving
                 url.Append("code", code);
             }
 
-            Offering = (MovingOffering)DataFetcher.Get<MovingOffering>(url);
+            Offering = DataFetcher.Get<MovingOffering>(url);
 
             if (callback != null)
             {
@@ -166,16 +166,12 @@ namespace DradeZa.v3.Models.Moving
         {
             // new Guid() is the all-zero Guid, not a random one; it only fills the ID path segment
             // so the lookup can go by code through the ID route.
-            var guid = new Guid();
-            
-            return GetOfferingFromSourceSlotByID(guid.ToString(), code, null);
+            return GetOfferingFromSourceSlotByID(new Guid().ToString(), code, null);
         }
 
         public MovingOffering GetOfferingFromSourceSlotByCode(string code, Action<MovingOffering> callback)
         {
-            var guid = new Guid();
-
-            return GetOfferingFromSourceSlotByID(guid.ToString(), code, callback);
+            return GetOfferingFromSourceSlotByID(new Guid().ToString(), code, callback);
         }
 
         public List<MovingOffering> GetBucketSlotOfferingsList()
@@ -210,7 +206,7 @@ namespace DradeZa.v3.Models.Moving
             url.Append("page", page);
             url.Append("size", size);
 
-            var offerings = (List<MovingOffering>)DataFetcher.Get<List<MovingOffering>>(url);
+            var offerings = DataFetcher.Get<List<MovingOffering>>(url);
 
             if (callback != null)
             {
@@ -257,7 +253,7 @@ namespace DradeZa.v3.Models.Moving
                 url.Append("code", code);
             }
 
-            Offering = (MovingOffering)DataFetcher.Get<MovingOffering>(url);
+            Offering = DataFetcher.Get<MovingOffering>(url);
 
             if (callback != null)
             {
@@ -269,16 +265,12 @@ namespace DradeZa.v3.Models.Moving
 
         public MovingOffering GetOfferingFromBucketSlotByCode(string code)
         {
-            var guid = new Guid();
-
-            return GetOfferingFromBucketSlotByID(guid.ToString(), code, null);
+            return GetOfferingFromBucketSlotByID(new Guid().ToString(), code, null);
         }
 
         public MovingOffering GetOfferingFromBucketSlotByCode(string code, Action<MovingOffering> callback)
         {
-            var guid = new Guid();
-
-            return GetOfferingFromBucketSlotByID(guid.ToString(), code, callback);
+            return GetOfferingFromBucketSlotByID(new Guid().ToString(), code, callback);
         }
 
         public bool MoveAllOfferingsToBucketSlot()
@@ -308,7 +300,7 @@ namespace DradeZa.v3.Models.Moving
             // must already be set.
             var url = new UrlBuilder(BaseUrl, StoreTaskID, "collect/sourceSlot", SourceSlot.ID, "bucketSlot", BucketSlot.ID, "all");
 
-            var status = Convert.ToBoolean(DataFetcher.Post<bool>(url));
+            var status = DataFetcher.Post<bool>(url);
 
             if (callback != null)
             {
@@ -343,7 +335,7 @@ namespace DradeZa.v3.Models.Moving
 
             url.Append("quantity", quantity);
             
-            var status = Convert.ToBoolean(DataFetcher.Post<bool>(url));
+            var status = DataFetcher.Post<bool>(url);
 
             if (callback != null)
             {
@@ -372,7 +364,7 @@ namespace DradeZa.v3.Models.Moving
             // Offering is still required by the guard.
             var url = new UrlBuilder(BaseUrl, StoreTaskID, "distribute/bucketSlot", BucketSlot.ID, "destinationSlot", destinationSlotCode, "all");
 
-            var status = Convert.ToBoolean(DataFetcher.Post<bool>(url));
+            var status = DataFetcher.Post<bool>(url);
 
             if (callback != null)
             {
@@ -398,7 +390,7 @@ namespace DradeZa.v3.Models.Moving
 
             url.Append("quantity", quantity);
             
-            var status = Convert.ToBoolean(DataFetcher.Post<bool>(url));
+            var status = DataFetcher.Post<bool>(url);
 
             if (callback != null)
             {
